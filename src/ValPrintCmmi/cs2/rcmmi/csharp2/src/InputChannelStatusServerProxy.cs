@@ -1,0 +1,85 @@
+using Ixvera.Proglibs.Ipc2;
+using System;
+
+namespace Ixvera.IFace.Rcmmi
+{
+	internal class InputChannelStatusServerProxy : IInputChannelStatusServer, IProxy
+	{
+		public int StubId
+		{
+			get;
+		}
+
+		internal InputChannelStatusServerProxy(int stubId, ConnectionHandler connectionHandler, IInterfaceBrokers brokers)
+		{
+			StubId = stubId;
+			mConnectionHandler = connectionHandler;
+			mBrokers = brokers;
+			mModuleId = mConnectionHandler.GetModuleId("rcmmi");
+		}
+
+		~InputChannelStatusServerProxy()
+		{
+			try
+			{
+				if (!mDisposed)
+				{
+					ReleaseReferences();
+				}
+			}
+			catch (Exception)
+			{
+			}
+		}
+
+		public void ReleaseReferences()
+		{
+			mDisposed = true;
+			if (mConnectionHandler.IsConnected)
+			{
+				int value = 13;
+				ByteStream byteStream = mConnectionHandler.Allocate(value);
+				IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
+				ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
+				IntMarshaller.Encode(byteStream.Writer, 36, mConnectionHandler);
+				IntMarshaller.Encode(byteStream.Writer, mReferenceCount, mConnectionHandler);
+				ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
+				mConnectionHandler.Free(answer);
+			}
+			mConnectionHandler.RemoveProxy(StubId);
+		}
+
+		public void IncreaseReferenceCount()
+		{
+			lock (this)
+			{
+				mReferenceCount++;
+			}
+		}
+
+		public int GetNumberOfChannelOnLine()
+		{
+			int value = 9;
+			ByteStream byteStream = mConnectionHandler.Allocate(value);
+			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
+			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
+			IntMarshaller.Encode(byteStream.Writer, 37, mConnectionHandler);
+			ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
+			Ixvera.Proglibs.Dus.Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'InputChannelStatusServer.GetNumberOfChannelOnLine' has a return value or out params!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_x64\\interfaces\\InterMediates\\rcmmi.ifcodegen\\generated\\cs2\\rcmmi\\csharp2\\src\\InputChannelStatusServerProxy.cs", 93, "GetNumberOfChannelOnLine");
+			int result = IntMarshaller.Decode(answer.Reader, mConnectionHandler);
+			mConnectionHandler.Free(answer);
+			GC.KeepAlive(this);
+			return result;
+		}
+
+		private bool mDisposed = false;
+
+		private int mReferenceCount = 1;
+
+		private ConnectionHandler mConnectionHandler;
+
+		private readonly IInterfaceBrokers mBrokers;
+
+		private byte mModuleId;
+	}
+}

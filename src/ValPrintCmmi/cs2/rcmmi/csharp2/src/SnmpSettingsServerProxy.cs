@@ -1,0 +1,163 @@
+using Ixvera.Proglibs.Ipc2;
+using System;
+using System.Collections.Generic;
+
+namespace Ixvera.IFace.Rcmmi
+{
+	internal class SnmpSettingsServerProxy : ISnmpSettingsServer, IProxy
+	{
+		public int StubId
+		{
+			get;
+		}
+
+		internal SnmpSettingsServerProxy(int stubId, ConnectionHandler connectionHandler, IInterfaceBrokers brokers)
+		{
+			StubId = stubId;
+			mConnectionHandler = connectionHandler;
+			mBrokers = brokers;
+			mModuleId = mConnectionHandler.GetModuleId("rcmmi");
+		}
+
+		~SnmpSettingsServerProxy()
+		{
+			try
+			{
+				if (!mDisposed)
+				{
+					ReleaseReferences();
+				}
+			}
+			catch (Exception)
+			{
+			}
+		}
+
+		public void ReleaseReferences()
+		{
+			mDisposed = true;
+			if (mConnectionHandler.IsConnected)
+			{
+				int value = 13;
+				ByteStream byteStream = mConnectionHandler.Allocate(value);
+				IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
+				ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
+				IntMarshaller.Encode(byteStream.Writer, 29, mConnectionHandler);
+				IntMarshaller.Encode(byteStream.Writer, mReferenceCount, mConnectionHandler);
+				ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
+				mConnectionHandler.Free(answer);
+			}
+			mConnectionHandler.RemoveProxy(StubId);
+		}
+
+		public void IncreaseReferenceCount()
+		{
+			lock (this)
+			{
+				mReferenceCount++;
+			}
+		}
+
+		public IInputChannelStatusServer GetInputChannelStatusServer(IInputChannelStatusClient client)
+		{
+			int value = 9;
+			value += InputChannelStatusClientMarshaller.SizeOf(client);
+			ByteStream byteStream = mConnectionHandler.Allocate(value);
+			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
+			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
+			IntMarshaller.Encode(byteStream.Writer, 30, mConnectionHandler);
+			InputChannelStatusClientMarshaller.Encode(byteStream.Writer, client, mConnectionHandler, mBrokers);
+			ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
+			Ixvera.Proglibs.Dus.Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'SnmpSettingsServer.GetInputChannelStatusServer' has a return value or out params!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_x64\\interfaces\\InterMediates\\rcmmi.ifcodegen\\generated\\cs2\\rcmmi\\csharp2\\src\\SnmpSettingsServerProxy.cs", 95, "GetInputChannelStatusServer");
+			IInputChannelStatusServer result = InputChannelStatusServerMarshaller.Decode(answer.Reader, mConnectionHandler, mBrokers);
+			mConnectionHandler.Free(answer);
+			GC.KeepAlive(client);
+			GC.KeepAlive(this);
+			return result;
+		}
+
+		public bool GetEnabled()
+		{
+			int value = 9;
+			ByteStream byteStream = mConnectionHandler.Allocate(value);
+			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
+			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
+			IntMarshaller.Encode(byteStream.Writer, 31, mConnectionHandler);
+			ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
+			Ixvera.Proglibs.Dus.Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'SnmpSettingsServer.GetEnabled' has a return value or out params!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_x64\\interfaces\\InterMediates\\rcmmi.ifcodegen\\generated\\cs2\\rcmmi\\csharp2\\src\\SnmpSettingsServerProxy.cs", 115, "GetEnabled");
+			bool result = BoolMarshaller.Decode(answer.Reader, mConnectionHandler);
+			mConnectionHandler.Free(answer);
+			GC.KeepAlive(this);
+			return result;
+		}
+
+		public bool GetJobMibEnabled()
+		{
+			int value = 9;
+			ByteStream byteStream = mConnectionHandler.Allocate(value);
+			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
+			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
+			IntMarshaller.Encode(byteStream.Writer, 32, mConnectionHandler);
+			ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
+			Ixvera.Proglibs.Dus.Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'SnmpSettingsServer.GetJobMibEnabled' has a return value or out params!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_x64\\interfaces\\InterMediates\\rcmmi.ifcodegen\\generated\\cs2\\rcmmi\\csharp2\\src\\SnmpSettingsServerProxy.cs", 134, "GetJobMibEnabled");
+			bool result = BoolMarshaller.Decode(answer.Reader, mConnectionHandler);
+			mConnectionHandler.Free(answer);
+			GC.KeepAlive(this);
+			return result;
+		}
+
+		public void SetJobInfoPersistenceTime(int jobPersistenceTime)
+		{
+			int value = 9;
+			value += IntMarshaller.SizeOf(jobPersistenceTime);
+			ByteStream byteStream = mConnectionHandler.Allocate(value);
+			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
+			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
+			IntMarshaller.Encode(byteStream.Writer, 33, mConnectionHandler);
+			IntMarshaller.Encode(byteStream.Writer, jobPersistenceTime, mConnectionHandler);
+			ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
+			mConnectionHandler.Free(answer);
+			GC.KeepAlive(this);
+		}
+
+		public int GetJobInfoPersistenceTime()
+		{
+			int value = 9;
+			ByteStream byteStream = mConnectionHandler.Allocate(value);
+			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
+			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
+			IntMarshaller.Encode(byteStream.Writer, 34, mConnectionHandler);
+			ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
+			Ixvera.Proglibs.Dus.Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'SnmpSettingsServer.GetJobInfoPersistenceTime' has a return value or out params!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_x64\\interfaces\\InterMediates\\rcmmi.ifcodegen\\generated\\cs2\\rcmmi\\csharp2\\src\\SnmpSettingsServerProxy.cs", 171, "GetJobInfoPersistenceTime");
+			int result = IntMarshaller.Decode(answer.Reader, mConnectionHandler);
+			mConnectionHandler.Free(answer);
+			GC.KeepAlive(this);
+			return result;
+		}
+
+		public List<AlertErrorInformation> GetSnmpAlertErrorInfoList()
+		{
+			int value = 9;
+			ByteStream byteStream = mConnectionHandler.Allocate(value);
+			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
+			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
+			IntMarshaller.Encode(byteStream.Writer, 35, mConnectionHandler);
+			ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
+			Ixvera.Proglibs.Dus.Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'SnmpSettingsServer.GetSnmpAlertErrorInfoList' has a return value or out params!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_x64\\interfaces\\InterMediates\\rcmmi.ifcodegen\\generated\\cs2\\rcmmi\\csharp2\\src\\SnmpSettingsServerProxy.cs", 190, "GetSnmpAlertErrorInfoList");
+			List<AlertErrorInformation> result = AlertErrorInformationsMarshaller.Decode(answer.Reader, mConnectionHandler, mBrokers);
+			mConnectionHandler.Free(answer);
+			GC.KeepAlive(this);
+			return result;
+		}
+
+		private bool mDisposed = false;
+
+		private int mReferenceCount = 1;
+
+		private ConnectionHandler mConnectionHandler;
+
+		private readonly IInterfaceBrokers mBrokers;
+
+		private byte mModuleId;
+	}
+}

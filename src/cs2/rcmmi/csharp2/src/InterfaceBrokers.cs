@@ -1,0 +1,11 @@
+namespace Ixvera.IFace.Rcmmi
+{
+	public class InterfaceBrokers : IInterfaceBrokers
+	{
+		public InterfaceBrokers()
+		{
+			Rcmmi = new InterfaceBroker();
+		}
+		public InterfaceBroker Rcmmi { get; }
+	}
+}

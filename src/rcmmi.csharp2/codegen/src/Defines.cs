@@ -1,0 +1,3 @@
+internal struct Defines {
+    public const string ModuleName = "RCMMI";
+}

@@ -1,0 +1,16 @@
+using Ixvera.Proglibs.Dus;
+
+
+namespace Ixvera.IFace.Rcmmi {
+    public interface IServerSession {
+        void UnregisterClient();
+
+        IWsdPrintSettingsServer GetWsdPrintSettingsServer();
+
+        IIppSettingsServer GetIppSettingsServer();
+
+        IUniflowSettingsServer GetUniflowSettingsServer();
+
+        ISnmpSettingsServer GetSnmpSettingsServer();
+    }
+}

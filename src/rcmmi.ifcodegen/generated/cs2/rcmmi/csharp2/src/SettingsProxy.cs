@@ -1,0 +1,116 @@
+// AUTOMATICALLY GENERATED FILE - DO NOT EDIT!
+#pragma warning disable 1591
+
+namespace Ixvera.IFace.Rcmmi
+{
+	using System;
+	using System.Collections.Generic;
+	using dus = Ixvera.Proglibs.Dus;
+	using ipc2 = Ixvera.Proglibs.Ipc2;
+
+	internal class SettingsProxy : ISettings, ipc2.IProxy
+	{
+		// finalizable.
+		public int StubId { get; }
+
+		bool mDisposed;
+		ipc2.ConnectionHandler mConnectionHandler;
+		private readonly IInterfaceBrokers mBrokers;
+		private byte mModuleId;
+
+		private int mReferenceCount = 1;
+
+		internal SettingsProxy(int stubId, ipc2.ConnectionHandler connectionHandler, IInterfaceBrokers brokers)
+		{
+			StubId = stubId;
+
+			mConnectionHandler = connectionHandler;
+			mBrokers = brokers;
+			mModuleId = mConnectionHandler.GetModuleId("rcmmi");
+		}
+
+		~SettingsProxy()
+		{
+			try
+			{
+			    if (!mDisposed) ReleaseReferences();
+			}
+			catch (Exception){}
+		}
+
+		public void ReleaseReferences()
+		{
+			mDisposed = true;
+
+			if (mConnectionHandler.IsConnected)
+			{
+				var size = 13;
+				var toSend = mConnectionHandler.Allocate(size);
+				ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+				ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+				ipc2.IntMarshaller.Encode(toSend.Writer, 10, mConnectionHandler);
+				ipc2.IntMarshaller.Encode(toSend.Writer, mReferenceCount, mConnectionHandler);
+				var resultStruct = mConnectionHandler.Send(toSend, true);
+				mConnectionHandler.Free(resultStruct);
+			}
+			mConnectionHandler.RemoveProxy(StubId);
+		}
+
+		public void IncreaseReferenceCount()
+		{
+			lock (this)
+			{
+				mReferenceCount++;
+			}
+		}
+
+		public List<SettingItem> GetSetting(List<string> keys)
+		{
+			var size = 9;
+			size += SettingKeysMarshaller.SizeOf(keys);
+			var toSend = mConnectionHandler.Allocate(size);
+			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, 11, mConnectionHandler);
+			SettingKeysMarshaller.Encode(toSend.Writer, keys, mConnectionHandler, mBrokers);
+			var resultStruct = mConnectionHandler.Send(toSend, true);
+			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "Settings.GetSetting" + "' has a return value or out params!");
+			var ret = SettingItemsMarshaller.Decode(resultStruct.Reader, mConnectionHandler, mBrokers);
+			mConnectionHandler.Free(resultStruct);
+			GC.KeepAlive(this);
+			return ret;
+		}
+
+		public void SetSetting(List<SettingItem> items)
+		{
+			var size = 9;
+			size += SettingItemsMarshaller.SizeOf(items);
+			var toSend = mConnectionHandler.Allocate(size);
+			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, 12, mConnectionHandler);
+			SettingItemsMarshaller.Encode(toSend.Writer, items, mConnectionHandler, mBrokers);
+			var resultStruct = mConnectionHandler.Send(toSend, true);
+			mConnectionHandler.Free(resultStruct);
+			GC.KeepAlive(this);
+		}
+
+		public PossibleValues GetPossibleValues(string key)
+		{
+			var size = 9;
+			size += ipc2.StringMarshaller.SizeOf(key);
+			var toSend = mConnectionHandler.Allocate(size);
+			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, 13, mConnectionHandler);
+			ipc2.StringMarshaller.Encode(toSend.Writer, key, mConnectionHandler);
+			var resultStruct = mConnectionHandler.Send(toSend, true);
+			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "Settings.GetPossibleValues" + "' has a return value or out params!");
+			var ret = PossibleValuesMarshaller.Decode(resultStruct.Reader, mConnectionHandler, mBrokers);
+			mConnectionHandler.Free(resultStruct);
+			GC.KeepAlive(this);
+			return ret;
+		}
+
+	}
+}

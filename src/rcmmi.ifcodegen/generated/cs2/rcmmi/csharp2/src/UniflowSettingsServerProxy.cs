@@ -1,0 +1,115 @@
+using System;
+using Ixvera.Proglibs.Dus;
+using Ixvera.Proglibs.Ipc2;
+using Ixvera.Proglibs.Runtime;
+using Ixvera.Proglibs.Threading;
+
+namespace Ixvera.IFace.Rcmmi
+{
+	//------------------------------------------------------------------------------
+	// UniflowSettingsServerProxy masquerades as the exported type IUniflowSettingsServer
+	//------------------------------------------------------------------------------
+	class UniflowSettingsServerProxy : IUniflowSettingsServer, IProxy
+	{
+		bool mDisposed = false;
+		ConnectionHandler mConnectionHandler;
+		readonly IInterfaceBrokers mBrokers;
+		byte mModuleId;
+		public int StubId { get; }
+
+		// IProvider impl
+		int mReferenceCount = 1;
+
+		// end IProvider impl
+
+		internal UniflowSettingsServerProxy(int stubId, ConnectionHandler connectionHandler, IInterfaceBrokers brokers)
+		{
+			StubId = stubId;
+			mConnectionHandler = connectionHandler;
+			mBrokers = brokers;
+			mModuleId = mConnectionHandler.GetModuleId("rcmmi");
+		}
+
+		~UniflowSettingsServerProxy()
+		{
+			try
+			{
+				if (!mDisposed)
+				{
+					ReleaseReferences();
+				}
+			}
+			catch (Exception)
+			{
+				// Cannot assert here because the DUS is (possibly) already deleted (static storage deletion order)!
+				// Just swallow the exception and leak...
+			}
+		}
+
+		public void ReleaseReferences()
+		{
+			mDisposed = true;
+			if (mConnectionHandler.IsConnected)
+			{
+				ByteStream bytesToSend = mConnectionHandler.Allocate(13);
+				IntMarshaller.Encode(bytesToSend.Writer, StubId, mConnectionHandler);
+				ByteMarshaller.Encode(bytesToSend.Writer, mModuleId, mConnectionHandler);
+				IntMarshaller.Encode(bytesToSend.Writer, (int)FunctionID.UNIFLOWSETTINGSSERVER__REMOVE_REF, mConnectionHandler);
+				IntMarshaller.Encode(bytesToSend.Writer, mReferenceCount, mConnectionHandler);
+		
+				var reply = mConnectionHandler.Send(bytesToSend, true);
+				mConnectionHandler.Free(reply);
+			}
+			mConnectionHandler.RemoveProxy(StubId /*handleId*/);
+		}
+		public void IncreaseReferenceCount()
+		{
+			lock (this)
+			{
+				mReferenceCount++;
+			}
+		}
+		public bool GetEnabled()
+		{
+			int bytesToSend = 9;
+			ByteStream bytesToWrite = mConnectionHandler.Allocate(bytesToSend);
+			IntMarshaller.Encode(bytesToWrite.Writer, StubId, mConnectionHandler);
+			ByteMarshaller.Encode(bytesToWrite.Writer, mModuleId, mConnectionHandler);
+			IntMarshaller.Encode(bytesToWrite.Writer, (int)FunctionID.UNIFLOWSETTINGSSERVER_GET_ENABLED, mConnectionHandler);
+			var reply = mConnectionHandler.Send(bytesToWrite, true);
+			Dus.Assert(reply != null, "The connection was lost unexpectedly during method call but 'UniflowSettingsServer.GetEnabled' has a return value or out params!");
+			var retval = BoolMarshaller.Decode(reply.Reader, mConnectionHandler);
+			mConnectionHandler.Free(reply);
+			GC.KeepAlive(this);
+			return retval;
+		}
+		public string GetServerUrl()
+		{
+			int bytesToSend = 9;
+			ByteStream bytesToWrite = mConnectionHandler.Allocate(bytesToSend);
+			IntMarshaller.Encode(bytesToWrite.Writer, StubId, mConnectionHandler);
+			ByteMarshaller.Encode(bytesToWrite.Writer, mModuleId, mConnectionHandler);
+			IntMarshaller.Encode(bytesToWrite.Writer, (int)FunctionID.UNIFLOWSETTINGSSERVER_GET_SERVER_URL, mConnectionHandler);
+			var reply = mConnectionHandler.Send(bytesToWrite, true);
+			Dus.Assert(reply != null, "The connection was lost unexpectedly during method call but 'UniflowSettingsServer.GetServerUrl' has a return value or out params!");
+			var retval = StringMarshaller.Decode(reply.Reader, mConnectionHandler);
+			mConnectionHandler.Free(reply);
+			GC.KeepAlive(this);
+			return retval;
+		}
+		public bool GetAllowSelfsigned()
+		{
+			int bytesToSend = 9;
+			ByteStream bytesToWrite = mConnectionHandler.Allocate(bytesToSend);
+			IntMarshaller.Encode(bytesToWrite.Writer, StubId, mConnectionHandler);
+			ByteMarshaller.Encode(bytesToWrite.Writer, mModuleId, mConnectionHandler);
+			IntMarshaller.Encode(bytesToWrite.Writer, (int)FunctionID.UNIFLOWSETTINGSSERVER_GET_ALLOW_SELFSIGNED, mConnectionHandler);
+			var reply = mConnectionHandler.Send(bytesToWrite, true);
+			Dus.Assert(reply != null, "The connection was lost unexpectedly during method call but 'UniflowSettingsServer.GetAllowSelfsigned' has a return value or out params!");
+			var retval = BoolMarshaller.Decode(reply.Reader, mConnectionHandler);
+			mConnectionHandler.Free(reply);
+			GC.KeepAlive(this);
+			return retval;
+		}
+	}
+}

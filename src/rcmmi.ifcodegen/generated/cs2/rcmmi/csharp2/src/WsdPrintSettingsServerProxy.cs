@@ -1,0 +1,187 @@
+// AUTOMATICALLY GENERATED FILE - DO NOT EDIT!
+#pragma warning disable 1591
+
+namespace Ixvera.IFace.Rcmmi
+{
+	using System;
+	using dus = Ixvera.Proglibs.Dus;
+	using ipc2 = Ixvera.Proglibs.Ipc2;
+
+	internal class WsdPrintSettingsServerProxy : IWsdPrintSettingsServer, ipc2.IProxy
+	{
+		// finalizable.
+		public int StubId { get; }
+
+		bool mDisposed;
+		ipc2.ConnectionHandler mConnectionHandler;
+		private readonly IInterfaceBrokers mBrokers;
+		private byte mModuleId;
+
+		private int mReferenceCount = 1;
+
+		internal WsdPrintSettingsServerProxy(int stubId, ipc2.ConnectionHandler connectionHandler, IInterfaceBrokers brokers)
+		{
+			StubId = stubId;
+
+			mConnectionHandler = connectionHandler;
+			mBrokers = brokers;
+			mModuleId = mConnectionHandler.GetModuleId("rcmmi");
+		}
+
+		~WsdPrintSettingsServerProxy()
+		{
+			try
+			{
+			    if (!mDisposed) ReleaseReferences();
+			}
+			catch (Exception){}
+		}
+
+		public void ReleaseReferences()
+		{
+			mDisposed = true;
+
+			if (mConnectionHandler.IsConnected)
+			{
+				var size = 13;
+				var toSend = mConnectionHandler.Allocate(size);
+				ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+				ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+				ipc2.IntMarshaller.Encode(toSend.Writer, 14, mConnectionHandler);
+				ipc2.IntMarshaller.Encode(toSend.Writer, mReferenceCount, mConnectionHandler);
+				var resultStruct = mConnectionHandler.Send(toSend, true);
+				mConnectionHandler.Free(resultStruct);
+			}
+			mConnectionHandler.RemoveProxy(StubId);
+		}
+
+		public void IncreaseReferenceCount()
+		{
+			lock (this)
+			{
+				mReferenceCount++;
+			}
+		}
+
+		public bool GetEnabled()
+		{
+			var size = 9;
+			var toSend = mConnectionHandler.Allocate(size);
+			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, 15, mConnectionHandler);
+			var resultStruct = mConnectionHandler.Send(toSend, true);
+			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetEnabled" + "' has a return value or out params!");
+			var ret = ipc2.BoolMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
+			mConnectionHandler.Free(resultStruct);
+			GC.KeepAlive(this);
+			return ret;
+		}
+
+		public int GetMetaDataVersion()
+		{
+			var size = 9;
+			var toSend = mConnectionHandler.Allocate(size);
+			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, 16, mConnectionHandler);
+			var resultStruct = mConnectionHandler.Send(toSend, true);
+			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetMetaDataVersion" + "' has a return value or out params!");
+			var ret = ipc2.IntMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
+			mConnectionHandler.Free(resultStruct);
+			GC.KeepAlive(this);
+			return ret;
+		}
+
+		public string GetEndPointReferenceAddress()
+		{
+			var size = 9;
+			var toSend = mConnectionHandler.Allocate(size);
+			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, 17, mConnectionHandler);
+			var resultStruct = mConnectionHandler.Send(toSend, true);
+			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetEndPointReferenceAddress" + "' has a return value or out params!");
+			var ret = ipc2.StringMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
+			mConnectionHandler.Free(resultStruct);
+			GC.KeepAlive(this);
+			return ret;
+		}
+
+		public string GetXAddress()
+		{
+			var size = 9;
+			var toSend = mConnectionHandler.Allocate(size);
+			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, 18, mConnectionHandler);
+			var resultStruct = mConnectionHandler.Send(toSend, true);
+			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetXAddress" + "' has a return value or out params!");
+			var ret = ipc2.StringMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
+			mConnectionHandler.Free(resultStruct);
+			GC.KeepAlive(this);
+			return ret;
+		}
+
+		public string GetPresentationUrl()
+		{
+			var size = 9;
+			var toSend = mConnectionHandler.Allocate(size);
+			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, 19, mConnectionHandler);
+			var resultStruct = mConnectionHandler.Send(toSend, true);
+			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetPresentationUrl" + "' has a return value or out params!");
+			var ret = ipc2.StringMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
+			mConnectionHandler.Free(resultStruct);
+			GC.KeepAlive(this);
+			return ret;
+		}
+
+		public string GetManufacturerUrl()
+		{
+			var size = 9;
+			var toSend = mConnectionHandler.Allocate(size);
+			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, 20, mConnectionHandler);
+			var resultStruct = mConnectionHandler.Send(toSend, true);
+			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetManufacturerUrl" + "' has a return value or out params!");
+			var ret = ipc2.StringMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
+			mConnectionHandler.Free(resultStruct);
+			GC.KeepAlive(this);
+			return ret;
+		}
+
+		public string GetDeviceIdCmdSet()
+		{
+			var size = 9;
+			var toSend = mConnectionHandler.Allocate(size);
+			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, 21, mConnectionHandler);
+			var resultStruct = mConnectionHandler.Send(toSend, true);
+			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetDeviceIdCmdSet" + "' has a return value or out params!");
+			var ret = ipc2.StringMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
+			mConnectionHandler.Free(resultStruct);
+			GC.KeepAlive(this);
+			return ret;
+		}
+
+		public int GetWsdInstanceId()
+		{
+			var size = 9;
+			var toSend = mConnectionHandler.Allocate(size);
+			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, 22, mConnectionHandler);
+			var resultStruct = mConnectionHandler.Send(toSend, true);
+			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetWsdInstanceId" + "' has a return value or out params!");
+			var ret = ipc2.IntMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
+			mConnectionHandler.Free(resultStruct);
+			GC.KeepAlive(this);
+			return ret;
+		}
+
+	}
+}
