@@ -1,11 +1,5 @@
 namespace Ixvera.IFace.Rcmmi
 {
-	public interface IRcmm
-	{
-		ISettings GetSettingsServer(string name);
-		IServerSession RegisterClient(string name);
-	}
-
 	public class InterfaceBroker
 	{
 		public virtual Ixvera.Proglibs.Ipc2.IProxy MakeRcmmProxy(int id, Ixvera.Proglibs.Ipc2.ConnectionHandler ch, IInterfaceBrokers brokers) { return new RcmmProxy(id, ch, brokers); }

@@ -1,7 +1,5 @@
 using System.IO;
 using Ixvera.Proglibs.Ipc2;
-using Ixvera.Proglibs.Runtime;
-using Ixvera.Proglibs.Threading;
 
 namespace Ixvera.IFace.Rcmmi
 {

@@ -1,8 +1,6 @@
 using System;
 using Ixvera.Proglibs.Dus;
 using Ixvera.Proglibs.Ipc2;
-using Ixvera.Proglibs.Runtime;
-using Ixvera.Proglibs.Threading;
 
 namespace Ixvera.IFace.Rcmmi
 {
