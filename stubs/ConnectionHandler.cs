@@ -27,6 +27,7 @@ namespace Ixvera.Proglibs.Ipc2
 		internal ConnectionHandler(TcpClient client, bool isServer, List<string> dependencies, Action<ConnectionHandler> closed)
 		{
 			mClient = client;
+			mClient.NoDelay = true;
 			mWriter = new BinaryWriter(client.GetStream());
 			IsServer = isServer;
 			mDependencies = dependencies;
