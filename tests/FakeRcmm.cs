@@ -147,9 +147,15 @@ class CountingBrokers : IInterfaceBrokers
 	public InterfaceBroker Rcmmi { get; } = new CountingBroker();
 }
 
-// Registers the fake server on demand and unregisters it after each test.
+// Registers the fake server on demand and unregisters it after each test, on a port of the tests' own,
+// so that an example server on the default port doesn't get in the way.
 public abstract class ServedTests : System.IDisposable
 {
+	static ServedTests()
+	{
+		System.Environment.SetEnvironmentVariable("IPC2_PORT", "47199");
+	}
+
 	internal readonly FakeRcmm mServer = new FakeRcmm();
 	private bool mServing;
 
