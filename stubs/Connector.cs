@@ -45,9 +45,9 @@ namespace Ixvera.Proglibs.Ipc2
 						ch.Start();
 					}
 				}
-				catch (SocketException)
+				catch (Exception e) when (e is SocketException || e is InvalidOperationException)
 				{
-					// the listener was stopped
+					// the listener was stopped, during or before AcceptTcpClient
 				}
 			}) { IsBackground = true }.Start();
 		}
