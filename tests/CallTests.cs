@@ -19,10 +19,13 @@ public sealed class CallTests : ServedTests
 	[Fact]
 	public void PossibleValuesCarryEachSubKeysOwnList()
 	{
-		PossibleValues values = Serve().GetSettingsServer("printer").GetPossibleValues("Wsd");
+		ISettings settings = Serve().GetSettingsServer("printer");
+		PossibleValues values = settings.GetPossibleValues("Wsd");
 
 		Assert.Equal(new List<string> { "Wsd.a", "Wsd.b" }, values.SubKeys);
 		Assert.Equal(new List<List<string>> { new List<string> { "1", "2" }, new List<string> { "printer" } }, values.Values);
+		Assert.Contains(values, new HashSet<PossibleValues> { settings.GetPossibleValues("Wsd") });
+		Assert.Equal("PossibleValues; sub_keys=[Wsd.a, Wsd.b]; values=[[1, 2], [printer]]", values.ToString());
 	}
 
 	[Fact]

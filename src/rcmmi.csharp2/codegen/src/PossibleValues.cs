@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Ixvera.Proglibs.Dus;
 using Ixvera.Proglibs.Ipc2;
@@ -35,9 +36,11 @@ namespace Ixvera.IFace.Rcmmi {
         public override int GetHashCode() {
             var hash = 0;
             if (SubKeys != null)
-                hash ^= SubKeys.GetHashCode();
+                foreach (var subKey in SubKeys)
+                    hash ^= subKey?.GetHashCode() ?? 0;
             if (Values != null)
-                hash ^= Values.GetHashCode();
+                foreach (var values in Values)
+                    hash ^= values == null ? 0 : string.Join("\0", values).GetHashCode();
             return hash;
         }
 
@@ -84,13 +87,13 @@ namespace Ixvera.IFace.Rcmmi {
             s.Append("PossibleValues");
             if (SubKeys != null) {
                 s.Append("; sub_keys=");
-                s.Append(SubKeys.ToString());
+                s.Append("[" + string.Join(", ", SubKeys) + "]");
             } else {
                 s.Append("; sub_keys='none'");
             }
             if (Values != null) {
                 s.Append("; values=");
-                s.Append(Values.ToString());
+                s.Append("[" + string.Join(", ", Values.Select(values => values == null ? "'none'" : "[" + string.Join(", ", values) + "]")) + "]");
             } else {
                 s.Append("; values='none'");
             }
