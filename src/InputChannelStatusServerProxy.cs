@@ -1,3 +1,4 @@
+using Ixvera.Proglibs.Dus;
 using Ixvera.Proglibs.Ipc2;
 using System;
 
@@ -65,7 +66,7 @@ namespace Ixvera.IFace.Rcmmi
 			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
 			IntMarshaller.Encode(byteStream.Writer, 37, mConnectionHandler);
 			ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
-			Ixvera.Proglibs.Dus.Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'InputChannelStatusServer.GetNumberOfChannelOnLine' has a return value or out params!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_x64\\interfaces\\InterMediates\\rcmmi.ifcodegen\\generated\\cs2\\rcmmi\\csharp2\\src\\InputChannelStatusServerProxy.cs", 93, "GetNumberOfChannelOnLine");
+			Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'InputChannelStatusServer.GetNumberOfChannelOnLine' has a return value or out params!");
 			int result = IntMarshaller.Decode(answer.Reader, mConnectionHandler);
 			mConnectionHandler.Free(answer);
 			GC.KeepAlive(this);

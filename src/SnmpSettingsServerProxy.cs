@@ -1,3 +1,4 @@
+using Ixvera.Proglibs.Dus;
 using Ixvera.Proglibs.Ipc2;
 using System;
 using System.Collections.Generic;
@@ -68,7 +69,7 @@ namespace Ixvera.IFace.Rcmmi
 			IntMarshaller.Encode(byteStream.Writer, 30, mConnectionHandler);
 			InputChannelStatusClientMarshaller.Encode(byteStream.Writer, client, mConnectionHandler, mBrokers);
 			ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
-			Ixvera.Proglibs.Dus.Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'SnmpSettingsServer.GetInputChannelStatusServer' has a return value or out params!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_x64\\interfaces\\InterMediates\\rcmmi.ifcodegen\\generated\\cs2\\rcmmi\\csharp2\\src\\SnmpSettingsServerProxy.cs", 95, "GetInputChannelStatusServer");
+			Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'SnmpSettingsServer.GetInputChannelStatusServer' has a return value or out params!");
 			IInputChannelStatusServer result = InputChannelStatusServerMarshaller.Decode(answer.Reader, mConnectionHandler, mBrokers);
 			mConnectionHandler.Free(answer);
 			GC.KeepAlive(client);
@@ -84,7 +85,7 @@ namespace Ixvera.IFace.Rcmmi
 			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
 			IntMarshaller.Encode(byteStream.Writer, 31, mConnectionHandler);
 			ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
-			Ixvera.Proglibs.Dus.Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'SnmpSettingsServer.GetEnabled' has a return value or out params!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_x64\\interfaces\\InterMediates\\rcmmi.ifcodegen\\generated\\cs2\\rcmmi\\csharp2\\src\\SnmpSettingsServerProxy.cs", 115, "GetEnabled");
+			Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'SnmpSettingsServer.GetEnabled' has a return value or out params!");
 			bool result = BoolMarshaller.Decode(answer.Reader, mConnectionHandler);
 			mConnectionHandler.Free(answer);
 			GC.KeepAlive(this);
@@ -99,7 +100,7 @@ namespace Ixvera.IFace.Rcmmi
 			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
 			IntMarshaller.Encode(byteStream.Writer, 32, mConnectionHandler);
 			ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
-			Ixvera.Proglibs.Dus.Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'SnmpSettingsServer.GetJobMibEnabled' has a return value or out params!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_x64\\interfaces\\InterMediates\\rcmmi.ifcodegen\\generated\\cs2\\rcmmi\\csharp2\\src\\SnmpSettingsServerProxy.cs", 134, "GetJobMibEnabled");
+			Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'SnmpSettingsServer.GetJobMibEnabled' has a return value or out params!");
 			bool result = BoolMarshaller.Decode(answer.Reader, mConnectionHandler);
 			mConnectionHandler.Free(answer);
 			GC.KeepAlive(this);
@@ -128,7 +129,7 @@ namespace Ixvera.IFace.Rcmmi
 			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
 			IntMarshaller.Encode(byteStream.Writer, 34, mConnectionHandler);
 			ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
-			Ixvera.Proglibs.Dus.Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'SnmpSettingsServer.GetJobInfoPersistenceTime' has a return value or out params!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_x64\\interfaces\\InterMediates\\rcmmi.ifcodegen\\generated\\cs2\\rcmmi\\csharp2\\src\\SnmpSettingsServerProxy.cs", 171, "GetJobInfoPersistenceTime");
+			Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'SnmpSettingsServer.GetJobInfoPersistenceTime' has a return value or out params!");
 			int result = IntMarshaller.Decode(answer.Reader, mConnectionHandler);
 			mConnectionHandler.Free(answer);
 			GC.KeepAlive(this);
@@ -143,7 +144,7 @@ namespace Ixvera.IFace.Rcmmi
 			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
 			IntMarshaller.Encode(byteStream.Writer, 35, mConnectionHandler);
 			ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
-			Ixvera.Proglibs.Dus.Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'SnmpSettingsServer.GetSnmpAlertErrorInfoList' has a return value or out params!", "DUS", "C:\\agent01\\_work\\5\\b\\Release_x64\\interfaces\\InterMediates\\rcmmi.ifcodegen\\generated\\cs2\\rcmmi\\csharp2\\src\\SnmpSettingsServerProxy.cs", 190, "GetSnmpAlertErrorInfoList");
+			Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'SnmpSettingsServer.GetSnmpAlertErrorInfoList' has a return value or out params!");
 			List<AlertErrorInformation> result = AlertErrorInformationsMarshaller.Decode(answer.Reader, mConnectionHandler, mBrokers);
 			mConnectionHandler.Free(answer);
 			GC.KeepAlive(this);

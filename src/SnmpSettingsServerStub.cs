@@ -1,3 +1,4 @@
+using Ixvera.Proglibs.Dus;
 using Ixvera.Proglibs.Ipc2;
 using System.Collections.Generic;
 
@@ -110,7 +111,7 @@ namespace Ixvera.IFace.Rcmmi
 				break;
 			}
 			default:
-				Ixvera.Proglibs.Dus.Dus.Fatal("Unsupported method: " + methodId, "DUS", "C:\\agent01\\_work\\5\\b\\Release_x64\\interfaces\\InterMediates\\rcmmi.ifcodegen\\generated\\cs2\\rcmmi\\csharp2\\src\\SnmpSettingsServerStub.cs", 173, "Receive");
+				Dus.Fatal("Unsupported method: " + methodId);
 				break;
 			}
 			return byteStream;
@@ -124,7 +125,7 @@ namespace Ixvera.IFace.Rcmmi
 		public int DecreaseReferenceCount(int amount)
 		{
 			mReferenceCount -= amount;
-			Ixvera.Proglibs.Dus.Dus.Assert(mReferenceCount >= 0, "Negative reference count", "DUS", "C:\\agent01\\_work\\5\\b\\Release_x64\\interfaces\\InterMediates\\rcmmi.ifcodegen\\generated\\cs2\\rcmmi\\csharp2\\src\\SnmpSettingsServerStub.cs", 191, "DecreaseReferenceCount");
+			Dus.Assert(mReferenceCount >= 0, "Negative reference count");
 			return mReferenceCount;
 		}
 

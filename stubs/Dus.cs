@@ -13,19 +13,9 @@ namespace Ixvera.Proglibs.Dus
 			}
 		}
 
-		public static void Assert(bool condition, string message, string module, string file, int line, string function)
-		{
-			Assert(condition, message);
-		}
-
 		public static void Fatal(string message)
 		{
 			throw new InvalidOperationException(message);
-		}
-
-		public static void Fatal(string message, string module, string file, int line, string function)
-		{
-			Fatal(message);
 		}
 	}
 }
