@@ -41,7 +41,7 @@ namespace Ixvera.IFace.Rcmmi
 				ByteStream byteStream = mConnectionHandler.Allocate(value);
 				IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 				ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
-				IntMarshaller.Encode(byteStream.Writer, 38, mConnectionHandler);
+				IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.INPUTCHANNELSTATUSCLIENT__REMOVE_REF, mConnectionHandler);
 				IntMarshaller.Encode(byteStream.Writer, mReferenceCount, mConnectionHandler);
 				ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
 				mConnectionHandler.Free(answer);
@@ -64,7 +64,7 @@ namespace Ixvera.IFace.Rcmmi
 			ByteStream byteStream = mConnectionHandler.Allocate(value);
 			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
-			IntMarshaller.Encode(byteStream.Writer, 39, mConnectionHandler);
+			IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.INPUTCHANNELSTATUSCLIENT_NUMBER_OF_CHANNEL_ON_LINE_CHANGED, mConnectionHandler);
 			IntMarshaller.Encode(byteStream.Writer, nbOnLine, mConnectionHandler);
 			ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
 			mConnectionHandler.Free(answer);

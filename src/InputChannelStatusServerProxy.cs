@@ -42,7 +42,7 @@ namespace Ixvera.IFace.Rcmmi
 				ByteStream byteStream = mConnectionHandler.Allocate(value);
 				IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 				ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
-				IntMarshaller.Encode(byteStream.Writer, 36, mConnectionHandler);
+				IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.INPUTCHANNELSTATUSSERVER__REMOVE_REF, mConnectionHandler);
 				IntMarshaller.Encode(byteStream.Writer, mReferenceCount, mConnectionHandler);
 				ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
 				mConnectionHandler.Free(answer);
@@ -64,7 +64,7 @@ namespace Ixvera.IFace.Rcmmi
 			ByteStream byteStream = mConnectionHandler.Allocate(value);
 			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
-			IntMarshaller.Encode(byteStream.Writer, 37, mConnectionHandler);
+			IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.INPUTCHANNELSTATUSSERVER_GET_NUMBER_OF_CHANNEL_ON_LINE, mConnectionHandler);
 			ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
 			Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'InputChannelStatusServer.GetNumberOfChannelOnLine' has a return value or out params!");
 			int result = IntMarshaller.Decode(answer.Reader, mConnectionHandler);

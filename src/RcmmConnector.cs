@@ -29,7 +29,7 @@ public class RcmmConnector : Connector
 		sInstance.SetProtocolChksum("DDB9B682CE1CAFC24DBAB7ABE57FF764");
 		List<string> dependencies = new List<string>();
 		dependencies.Add("rcmmi");
-		sInstance.RegisterServerImpl("RCMMI", allowRemote, typeof(IRcmm), instance, (key, id, ch) => brokers.Rcmmi.MakeRcmmStub(key, id, ch, brokers, instance), dependencies);
+		sInstance.RegisterServerImpl(Defines.ModuleName, allowRemote, typeof(IRcmm), instance, (key, id, ch) => brokers.Rcmmi.MakeRcmmStub(key, id, ch, brokers, instance), dependencies);
 	}
 
 	public static void UnregisterServer()
@@ -56,12 +56,12 @@ public class RcmmConnector : Connector
 	{
 		List<string> dependencies = new List<string>();
 		dependencies.Add("rcmmi");
-		ConnectionHandler ch = sInstance.ConnectImpl("RCMMI", host, dependencies);
+		ConnectionHandler ch = sInstance.ConnectImpl(Defines.ModuleName, host, dependencies);
 		// CALL PART
 		ByteStream controlStream = ch.Allocate(4 + 1 + 4);
 		IntMarshaller.Encode(controlStream.Writer, 0, ch);
 		ByteMarshaller.Encode(controlStream.Writer, 0, ch);
-		IntMarshaller.Encode(controlStream.Writer, 0, ch);
+		IntMarshaller.Encode(controlStream.Writer, (int)FunctionID.RCMM__CONNECT, ch);
 		ByteStream recvControlStream = ch.Send(controlStream, true);
 
 		// RETURN VALUE PART
@@ -70,7 +70,7 @@ public class RcmmConnector : Connector
 		// OUT PARAMETER PART
 		string serverVersion = StringMarshaller.Decode(recvControlStream.Reader, ch);
 		ch.Free(recvControlStream);
-		Dus.Assert(serverVersion == CLIENT_VERSION, "Server version differs from client version (" + serverVersion + " != 5.1.0)");
+		Dus.Assert(serverVersion == CLIENT_VERSION, "Server version differs from client version (" + serverVersion + " != " + CLIENT_VERSION + ")");
 
 		return ret;
 	}

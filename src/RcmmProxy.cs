@@ -45,7 +45,7 @@ namespace Ixvera.IFace.Rcmmi
 				ByteStream req = mConnectionHandler.Allocate(4 + 1 + 4 + 4);
 				IntMarshaller.Encode(req.Writer, StubId, mConnectionHandler);
 				ByteMarshaller.Encode(req.Writer, mModuleId, mConnectionHandler);
-				IntMarshaller.Encode(req.Writer, 1, mConnectionHandler);
+				IntMarshaller.Encode(req.Writer, (int)FunctionID.RCMM__REMOVE_REF, mConnectionHandler);
 				IntMarshaller.Encode(req.Writer, mReferenceCount, mConnectionHandler);
 				ByteStream ans = mConnectionHandler.Send(req, true);
 				mConnectionHandler.Free(ans);
@@ -72,7 +72,7 @@ namespace Ixvera.IFace.Rcmmi
 			ByteStream control = mConnectionHandler.Allocate(capacity);
 			IntMarshaller.Encode(control.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(control.Writer, mModuleId, mConnectionHandler);
-			IntMarshaller.Encode(control.Writer, 2, mConnectionHandler);
+			IntMarshaller.Encode(control.Writer, (int)FunctionID.RCMM_GET_SETTINGS_SERVER, mConnectionHandler);
 			// PARAMETER PART
 			StringMarshaller.Encode(control.Writer, name, mConnectionHandler);
 			ByteStream recvControlStream = mConnectionHandler.Send(control, true);
@@ -90,7 +90,7 @@ namespace Ixvera.IFace.Rcmmi
 			ByteStream control = mConnectionHandler.Allocate(capacity);
 			IntMarshaller.Encode(control.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(control.Writer, mModuleId, mConnectionHandler);
-			IntMarshaller.Encode(control.Writer, 3, mConnectionHandler);
+			IntMarshaller.Encode(control.Writer, (int)FunctionID.RCMM_REGISTER_CLIENT, mConnectionHandler);
 			// PARAMETER PART
 			StringMarshaller.Encode(control.Writer, name, mConnectionHandler);
 			ByteStream recvControlStream = mConnectionHandler.Send(control, true);

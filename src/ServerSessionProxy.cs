@@ -45,7 +45,7 @@ namespace Ixvera.IFace.Rcmmi
 				ByteStream req = mConnectionHandler.Allocate(4 + 1 + 4 + 4);
 				IntMarshaller.Encode(req.Writer, StubId, mConnectionHandler);
 				ByteMarshaller.Encode(req.Writer, mModuleId, mConnectionHandler);
-				IntMarshaller.Encode(req.Writer, 4, mConnectionHandler);
+				IntMarshaller.Encode(req.Writer, (int)FunctionID.SERVERSESSION__REMOVE_REF, mConnectionHandler);
 				IntMarshaller.Encode(req.Writer, mReferenceCount, mConnectionHandler);
 				ByteStream ans = mConnectionHandler.Send(req, true);
 				mConnectionHandler.Free(ans);
@@ -67,7 +67,7 @@ namespace Ixvera.IFace.Rcmmi
 			ByteStream control = mConnectionHandler.Allocate(capacity);
 			IntMarshaller.Encode(control.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(control.Writer, mModuleId, mConnectionHandler);
-			IntMarshaller.Encode(control.Writer, 5, mConnectionHandler);
+			IntMarshaller.Encode(control.Writer, (int)FunctionID.SERVERSESSION_UNREGISTER_CLIENT, mConnectionHandler);
 			ByteStream recvControlStream = mConnectionHandler.Send(control, true);
 			mConnectionHandler.Free(recvControlStream);
 			GC.KeepAlive(this);
@@ -78,7 +78,7 @@ namespace Ixvera.IFace.Rcmmi
 			ByteStream control = mConnectionHandler.Allocate(capacity);
 			IntMarshaller.Encode(control.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(control.Writer, mModuleId, mConnectionHandler);
-			IntMarshaller.Encode(control.Writer, 6, mConnectionHandler);
+			IntMarshaller.Encode(control.Writer, (int)FunctionID.SERVERSESSION_GET_WSD_PRINT_SETTINGS_SERVER, mConnectionHandler);
 			ByteStream recvControlStream = mConnectionHandler.Send(control, true);
 			Dus.Assert(recvControlStream != null, "The connection was lost unexpectedly during method call but 'ServerSession.GetWsdPrintSettingsServer' has a return value or out params!");
 			// RETURN VALUE PART
@@ -94,7 +94,7 @@ namespace Ixvera.IFace.Rcmmi
 			ByteStream control = mConnectionHandler.Allocate(capacity);
 			IntMarshaller.Encode(control.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(control.Writer, mModuleId, mConnectionHandler);
-			IntMarshaller.Encode(control.Writer, 7, mConnectionHandler);
+			IntMarshaller.Encode(control.Writer, (int)FunctionID.SERVERSESSION_GET_IPP_SETTINGS_SERVER, mConnectionHandler);
 			ByteStream recvControlStream = mConnectionHandler.Send(control, true);
 			Dus.Assert(recvControlStream != null, "The connection was lost unexpectedly during method call but 'ServerSession.GetIppSettingsServer' has a return value or out params!");
 			// RETURN VALUE PART
@@ -110,7 +110,7 @@ namespace Ixvera.IFace.Rcmmi
 			ByteStream control = mConnectionHandler.Allocate(capacity);
 			IntMarshaller.Encode(control.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(control.Writer, mModuleId, mConnectionHandler);
-			IntMarshaller.Encode(control.Writer, 8, mConnectionHandler);
+			IntMarshaller.Encode(control.Writer, (int)FunctionID.SERVERSESSION_GET_UNIFLOW_SETTINGS_SERVER, mConnectionHandler);
 			ByteStream recvControlStream = mConnectionHandler.Send(control, true);
 			Dus.Assert(recvControlStream != null, "The connection was lost unexpectedly during method call but 'ServerSession.GetUniflowSettingsServer' has a return value or out params!");
 			// RETURN VALUE PART
@@ -126,7 +126,7 @@ namespace Ixvera.IFace.Rcmmi
 			ByteStream control = mConnectionHandler.Allocate(capacity);
 			IntMarshaller.Encode(control.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(control.Writer, mModuleId, mConnectionHandler);
-			IntMarshaller.Encode(control.Writer, 9, mConnectionHandler);
+			IntMarshaller.Encode(control.Writer, (int)FunctionID.SERVERSESSION_GET_SNMP_SETTINGS_SERVER, mConnectionHandler);
 			ByteStream recvControlStream = mConnectionHandler.Send(control, true);
 			Dus.Assert(recvControlStream != null, "The connection was lost unexpectedly during method call but 'ServerSession.GetSnmpSettingsServer' has a return value or out params!");
 			// RETURN VALUE PART

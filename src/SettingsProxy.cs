@@ -48,7 +48,7 @@ namespace Ixvera.IFace.Rcmmi
 				var toSend = mConnectionHandler.Allocate(size);
 				ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 				ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
-				ipc2.IntMarshaller.Encode(toSend.Writer, 10, mConnectionHandler);
+				ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.SETTINGS__REMOVE_REF, mConnectionHandler);
 				ipc2.IntMarshaller.Encode(toSend.Writer, mReferenceCount, mConnectionHandler);
 				var resultStruct = mConnectionHandler.Send(toSend, true);
 				mConnectionHandler.Free(resultStruct);
@@ -71,7 +71,7 @@ namespace Ixvera.IFace.Rcmmi
 			var toSend = mConnectionHandler.Allocate(size);
 			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
-			ipc2.IntMarshaller.Encode(toSend.Writer, 11, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.SETTINGS_GET_SETTING, mConnectionHandler);
 			SettingKeysMarshaller.Encode(toSend.Writer, keys, mConnectionHandler, mBrokers);
 			var resultStruct = mConnectionHandler.Send(toSend, true);
 			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "Settings.GetSetting" + "' has a return value or out params!");
@@ -88,7 +88,7 @@ namespace Ixvera.IFace.Rcmmi
 			var toSend = mConnectionHandler.Allocate(size);
 			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
-			ipc2.IntMarshaller.Encode(toSend.Writer, 12, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.SETTINGS_SET_SETTING, mConnectionHandler);
 			SettingItemsMarshaller.Encode(toSend.Writer, items, mConnectionHandler, mBrokers);
 			var resultStruct = mConnectionHandler.Send(toSend, true);
 			mConnectionHandler.Free(resultStruct);
@@ -102,7 +102,7 @@ namespace Ixvera.IFace.Rcmmi
 			var toSend = mConnectionHandler.Allocate(size);
 			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
-			ipc2.IntMarshaller.Encode(toSend.Writer, 13, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.SETTINGS_GET_POSSIBLE_VALUES, mConnectionHandler);
 			ipc2.StringMarshaller.Encode(toSend.Writer, key, mConnectionHandler);
 			var resultStruct = mConnectionHandler.Send(toSend, true);
 			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "Settings.GetPossibleValues" + "' has a return value or out params!");

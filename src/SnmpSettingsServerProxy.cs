@@ -43,7 +43,7 @@ namespace Ixvera.IFace.Rcmmi
 				ByteStream byteStream = mConnectionHandler.Allocate(value);
 				IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 				ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
-				IntMarshaller.Encode(byteStream.Writer, 29, mConnectionHandler);
+				IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.SNMPSETTINGSSERVER__REMOVE_REF, mConnectionHandler);
 				IntMarshaller.Encode(byteStream.Writer, mReferenceCount, mConnectionHandler);
 				ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
 				mConnectionHandler.Free(answer);
@@ -66,7 +66,7 @@ namespace Ixvera.IFace.Rcmmi
 			ByteStream byteStream = mConnectionHandler.Allocate(value);
 			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
-			IntMarshaller.Encode(byteStream.Writer, 30, mConnectionHandler);
+			IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.SNMPSETTINGSSERVER_GET_INPUT_CHANNEL_STATUS_SERVER, mConnectionHandler);
 			InputChannelStatusClientMarshaller.Encode(byteStream.Writer, client, mConnectionHandler, mBrokers);
 			ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
 			Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'SnmpSettingsServer.GetInputChannelStatusServer' has a return value or out params!");
@@ -83,7 +83,7 @@ namespace Ixvera.IFace.Rcmmi
 			ByteStream byteStream = mConnectionHandler.Allocate(value);
 			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
-			IntMarshaller.Encode(byteStream.Writer, 31, mConnectionHandler);
+			IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.SNMPSETTINGSSERVER_GET_ENABLED, mConnectionHandler);
 			ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
 			Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'SnmpSettingsServer.GetEnabled' has a return value or out params!");
 			bool result = BoolMarshaller.Decode(answer.Reader, mConnectionHandler);
@@ -98,7 +98,7 @@ namespace Ixvera.IFace.Rcmmi
 			ByteStream byteStream = mConnectionHandler.Allocate(value);
 			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
-			IntMarshaller.Encode(byteStream.Writer, 32, mConnectionHandler);
+			IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.SNMPSETTINGSSERVER_GET_JOB_MIB_ENABLED, mConnectionHandler);
 			ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
 			Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'SnmpSettingsServer.GetJobMibEnabled' has a return value or out params!");
 			bool result = BoolMarshaller.Decode(answer.Reader, mConnectionHandler);
@@ -114,7 +114,7 @@ namespace Ixvera.IFace.Rcmmi
 			ByteStream byteStream = mConnectionHandler.Allocate(value);
 			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
-			IntMarshaller.Encode(byteStream.Writer, 33, mConnectionHandler);
+			IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.SNMPSETTINGSSERVER_SET_JOB_INFO_PERSISTENCE_TIME, mConnectionHandler);
 			IntMarshaller.Encode(byteStream.Writer, jobPersistenceTime, mConnectionHandler);
 			ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
 			mConnectionHandler.Free(answer);
@@ -127,7 +127,7 @@ namespace Ixvera.IFace.Rcmmi
 			ByteStream byteStream = mConnectionHandler.Allocate(value);
 			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
-			IntMarshaller.Encode(byteStream.Writer, 34, mConnectionHandler);
+			IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.SNMPSETTINGSSERVER_GET_JOB_INFO_PERSISTENCE_TIME, mConnectionHandler);
 			ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
 			Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'SnmpSettingsServer.GetJobInfoPersistenceTime' has a return value or out params!");
 			int result = IntMarshaller.Decode(answer.Reader, mConnectionHandler);
@@ -142,7 +142,7 @@ namespace Ixvera.IFace.Rcmmi
 			ByteStream byteStream = mConnectionHandler.Allocate(value);
 			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
-			IntMarshaller.Encode(byteStream.Writer, 35, mConnectionHandler);
+			IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.SNMPSETTINGSSERVER_GET_SNMP_ALERT_ERROR_INFO_LIST, mConnectionHandler);
 			ByteStream answer = mConnectionHandler.Send(byteStream, waitForAnswer: true);
 			Dus.Assert(answer != null, "The connection was lost unexpectedly during method call but 'SnmpSettingsServer.GetSnmpAlertErrorInfoList' has a return value or out params!");
 			List<AlertErrorInformation> result = AlertErrorInformationsMarshaller.Decode(answer.Reader, mConnectionHandler, mBrokers);

@@ -47,7 +47,7 @@ namespace Ixvera.IFace.Rcmmi
 				var toSend = mConnectionHandler.Allocate(size);
 				ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 				ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
-				ipc2.IntMarshaller.Encode(toSend.Writer, 14, mConnectionHandler);
+				ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.WSDPRINTSETTINGSSERVER__REMOVE_REF, mConnectionHandler);
 				ipc2.IntMarshaller.Encode(toSend.Writer, mReferenceCount, mConnectionHandler);
 				var resultStruct = mConnectionHandler.Send(toSend, true);
 				mConnectionHandler.Free(resultStruct);
@@ -69,7 +69,7 @@ namespace Ixvera.IFace.Rcmmi
 			var toSend = mConnectionHandler.Allocate(size);
 			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
-			ipc2.IntMarshaller.Encode(toSend.Writer, 15, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.WSDPRINTSETTINGSSERVER_GET_ENABLED, mConnectionHandler);
 			var resultStruct = mConnectionHandler.Send(toSend, true);
 			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetEnabled" + "' has a return value or out params!");
 			var ret = ipc2.BoolMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
@@ -84,7 +84,7 @@ namespace Ixvera.IFace.Rcmmi
 			var toSend = mConnectionHandler.Allocate(size);
 			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
-			ipc2.IntMarshaller.Encode(toSend.Writer, 16, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.WSDPRINTSETTINGSSERVER_GET_META_DATA_VERSION, mConnectionHandler);
 			var resultStruct = mConnectionHandler.Send(toSend, true);
 			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetMetaDataVersion" + "' has a return value or out params!");
 			var ret = ipc2.IntMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
@@ -99,7 +99,7 @@ namespace Ixvera.IFace.Rcmmi
 			var toSend = mConnectionHandler.Allocate(size);
 			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
-			ipc2.IntMarshaller.Encode(toSend.Writer, 17, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.WSDPRINTSETTINGSSERVER_GET_END_POINT_REFERENCE_ADDRESS, mConnectionHandler);
 			var resultStruct = mConnectionHandler.Send(toSend, true);
 			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetEndPointReferenceAddress" + "' has a return value or out params!");
 			var ret = ipc2.StringMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
@@ -114,7 +114,7 @@ namespace Ixvera.IFace.Rcmmi
 			var toSend = mConnectionHandler.Allocate(size);
 			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
-			ipc2.IntMarshaller.Encode(toSend.Writer, 18, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.WSDPRINTSETTINGSSERVER_GET_XADDRESS, mConnectionHandler);
 			var resultStruct = mConnectionHandler.Send(toSend, true);
 			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetXAddress" + "' has a return value or out params!");
 			var ret = ipc2.StringMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
@@ -129,7 +129,7 @@ namespace Ixvera.IFace.Rcmmi
 			var toSend = mConnectionHandler.Allocate(size);
 			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
-			ipc2.IntMarshaller.Encode(toSend.Writer, 19, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.WSDPRINTSETTINGSSERVER_GET_PRESENTATION_URL, mConnectionHandler);
 			var resultStruct = mConnectionHandler.Send(toSend, true);
 			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetPresentationUrl" + "' has a return value or out params!");
 			var ret = ipc2.StringMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
@@ -144,7 +144,7 @@ namespace Ixvera.IFace.Rcmmi
 			var toSend = mConnectionHandler.Allocate(size);
 			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
-			ipc2.IntMarshaller.Encode(toSend.Writer, 20, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.WSDPRINTSETTINGSSERVER_GET_MANUFACTURER_URL, mConnectionHandler);
 			var resultStruct = mConnectionHandler.Send(toSend, true);
 			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetManufacturerUrl" + "' has a return value or out params!");
 			var ret = ipc2.StringMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
@@ -159,7 +159,7 @@ namespace Ixvera.IFace.Rcmmi
 			var toSend = mConnectionHandler.Allocate(size);
 			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
-			ipc2.IntMarshaller.Encode(toSend.Writer, 21, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.WSDPRINTSETTINGSSERVER_GET_DEVICE_ID_CMD_SET, mConnectionHandler);
 			var resultStruct = mConnectionHandler.Send(toSend, true);
 			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetDeviceIdCmdSet" + "' has a return value or out params!");
 			var ret = ipc2.StringMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
@@ -174,7 +174,7 @@ namespace Ixvera.IFace.Rcmmi
 			var toSend = mConnectionHandler.Allocate(size);
 			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
-			ipc2.IntMarshaller.Encode(toSend.Writer, 22, mConnectionHandler);
+			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.WSDPRINTSETTINGSSERVER_GET_WSD_INSTANCE_ID, mConnectionHandler);
 			var resultStruct = mConnectionHandler.Send(toSend, true);
 			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetWsdInstanceId" + "' has a return value or out params!");
 			var ret = ipc2.IntMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
