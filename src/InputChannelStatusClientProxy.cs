@@ -37,8 +37,7 @@ namespace Ixvera.IFace.Rcmmi
 			mDisposed = true;
 			if (mConnectionHandler.IsConnected)
 			{
-				int value = 13;
-				ByteStream byteStream = mConnectionHandler.Allocate(value);
+				ByteStream byteStream = mConnectionHandler.Allocate(13);
 				IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 				ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
 				IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.INPUTCHANNELSTATUSCLIENT__REMOVE_REF, mConnectionHandler);
@@ -59,9 +58,9 @@ namespace Ixvera.IFace.Rcmmi
 
 		public void NumberOfChannelOnLineChanged(int nbOnLine)
 		{
-			int value = 9;
-			value += IntMarshaller.SizeOf(nbOnLine);
-			ByteStream byteStream = mConnectionHandler.Allocate(value);
+			int capacity = 9;
+			capacity += IntMarshaller.SizeOf(nbOnLine);
+			ByteStream byteStream = mConnectionHandler.Allocate(capacity);
 			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
 			IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.INPUTCHANNELSTATUSCLIENT_NUMBER_OF_CHANNEL_ON_LINE_CHANGED, mConnectionHandler);

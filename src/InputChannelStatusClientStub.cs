@@ -30,8 +30,8 @@ namespace Ixvera.IFace.Rcmmi {
 
             ByteMarshaller.Decode(data.Reader, ch);
 
-            var __decode__functionId = IntMarshaller.Decode(data.Reader, ch);
-            var functionID = (FunctionID) __decode__functionId;
+            var methodId = IntMarshaller.Decode(data.Reader, ch);
+            var functionID = (FunctionID) methodId;
             switch (functionID) {
                 case FunctionID.INPUTCHANNELSTATUSCLIENT__REMOVE_REF:
                 {
@@ -51,7 +51,7 @@ namespace Ixvera.IFace.Rcmmi {
                     break;
                 }
                 default:
-                    Dus.Fatal("Unsupported method: " + __decode__functionId);
+                    Dus.Fatal("Unsupported method: " + methodId);
                     break;
             }
 

@@ -38,8 +38,7 @@ namespace Ixvera.IFace.Rcmmi
 			mDisposed = true;
 			if (mConnectionHandler.IsConnected)
 			{
-				int value = 13;
-				ByteStream byteStream = mConnectionHandler.Allocate(value);
+				ByteStream byteStream = mConnectionHandler.Allocate(13);
 				IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 				ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
 				IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.INPUTCHANNELSTATUSSERVER__REMOVE_REF, mConnectionHandler);
@@ -60,8 +59,8 @@ namespace Ixvera.IFace.Rcmmi
 
 		public int GetNumberOfChannelOnLine()
 		{
-			int value = 9;
-			ByteStream byteStream = mConnectionHandler.Allocate(value);
+			int capacity = 9;
+			ByteStream byteStream = mConnectionHandler.Allocate(capacity);
 			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
 			IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.INPUTCHANNELSTATUSSERVER_GET_NUMBER_OF_CHANNEL_ON_LINE, mConnectionHandler);

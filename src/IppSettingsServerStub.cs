@@ -22,10 +22,7 @@ namespace Ixvera.IFace.Rcmmi
 			Instance = instance;
 		}
 
-		// IInstanceProvider impl
 		int mReferenceCount = 1;
-
-		// end IInstanceProvider impl
 
 		internal IIppSettingsServer Instance { get; }
 
@@ -53,7 +50,7 @@ namespace Ixvera.IFace.Rcmmi
 			{
 				case FunctionID.IPPSETTINGSSERVER__REMOVE_REF:
 				{
-					var amount/*amount*/ = IntMarshaller.Decode(data.Reader, ch);
+					var amount = IntMarshaller.Decode(data.Reader, ch);
 					DecreaseReferenceCountLocked(amount);
 					reply = ch.Allocate(0);
 					ch.Free(data);
@@ -64,7 +61,7 @@ namespace Ixvera.IFace.Rcmmi
 					// make sure args have been read before pulling the stream
 					ch.Free(data);
 
-					var enabled/*enabled*/ = Instance.GetEnabled();
+					var enabled = Instance.GetEnabled();
 
 					int replySize = 0;
 				

@@ -44,14 +44,13 @@ namespace Ixvera.IFace.Rcmmi
 
 			if (mConnectionHandler.IsConnected)
 			{
-				var size = 13;
-				var toSend = mConnectionHandler.Allocate(size);
+				var toSend = mConnectionHandler.Allocate(13);
 				ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 				ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
 				ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.SETTINGS__REMOVE_REF, mConnectionHandler);
 				ipc2.IntMarshaller.Encode(toSend.Writer, mReferenceCount, mConnectionHandler);
-				var resultStruct = mConnectionHandler.Send(toSend, true);
-				mConnectionHandler.Free(resultStruct);
+				var reply = mConnectionHandler.Send(toSend, true);
+				mConnectionHandler.Free(reply);
 			}
 			mConnectionHandler.RemoveProxy(StubId);
 		}
@@ -73,10 +72,10 @@ namespace Ixvera.IFace.Rcmmi
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
 			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.SETTINGS_GET_SETTING, mConnectionHandler);
 			SettingKeysMarshaller.Encode(toSend.Writer, keys, mConnectionHandler, mBrokers);
-			var resultStruct = mConnectionHandler.Send(toSend, true);
-			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "Settings.GetSetting" + "' has a return value or out params!");
-			var ret = SettingItemsMarshaller.Decode(resultStruct.Reader, mConnectionHandler, mBrokers);
-			mConnectionHandler.Free(resultStruct);
+			var reply = mConnectionHandler.Send(toSend, true);
+			dus.Dus.Assert(reply != null, "The connection was lost unexpectedly during method call but 'Settings.GetSetting' has a return value or out params!");
+			var ret = SettingItemsMarshaller.Decode(reply.Reader, mConnectionHandler, mBrokers);
+			mConnectionHandler.Free(reply);
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -90,8 +89,8 @@ namespace Ixvera.IFace.Rcmmi
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
 			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.SETTINGS_SET_SETTING, mConnectionHandler);
 			SettingItemsMarshaller.Encode(toSend.Writer, items, mConnectionHandler, mBrokers);
-			var resultStruct = mConnectionHandler.Send(toSend, true);
-			mConnectionHandler.Free(resultStruct);
+			var reply = mConnectionHandler.Send(toSend, true);
+			mConnectionHandler.Free(reply);
 			GC.KeepAlive(this);
 		}
 
@@ -104,10 +103,10 @@ namespace Ixvera.IFace.Rcmmi
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
 			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.SETTINGS_GET_POSSIBLE_VALUES, mConnectionHandler);
 			ipc2.StringMarshaller.Encode(toSend.Writer, key, mConnectionHandler);
-			var resultStruct = mConnectionHandler.Send(toSend, true);
-			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "Settings.GetPossibleValues" + "' has a return value or out params!");
-			var ret = PossibleValuesMarshaller.Decode(resultStruct.Reader, mConnectionHandler, mBrokers);
-			mConnectionHandler.Free(resultStruct);
+			var reply = mConnectionHandler.Send(toSend, true);
+			dus.Dus.Assert(reply != null, "The connection was lost unexpectedly during method call but 'Settings.GetPossibleValues' has a return value or out params!");
+			var ret = PossibleValuesMarshaller.Decode(reply.Reader, mConnectionHandler, mBrokers);
+			mConnectionHandler.Free(reply);
 			GC.KeepAlive(this);
 			return ret;
 		}

@@ -39,8 +39,7 @@ namespace Ixvera.IFace.Rcmmi
 			mDisposed = true;
 			if (mConnectionHandler.IsConnected)
 			{
-				int value = 13;
-				ByteStream byteStream = mConnectionHandler.Allocate(value);
+				ByteStream byteStream = mConnectionHandler.Allocate(13);
 				IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 				ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
 				IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.SNMPSETTINGSSERVER__REMOVE_REF, mConnectionHandler);
@@ -61,9 +60,9 @@ namespace Ixvera.IFace.Rcmmi
 
 		public IInputChannelStatusServer GetInputChannelStatusServer(IInputChannelStatusClient client)
 		{
-			int value = 9;
-			value += InputChannelStatusClientMarshaller.SizeOf(client);
-			ByteStream byteStream = mConnectionHandler.Allocate(value);
+			int capacity = 9;
+			capacity += InputChannelStatusClientMarshaller.SizeOf(client);
+			ByteStream byteStream = mConnectionHandler.Allocate(capacity);
 			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
 			IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.SNMPSETTINGSSERVER_GET_INPUT_CHANNEL_STATUS_SERVER, mConnectionHandler);
@@ -79,8 +78,8 @@ namespace Ixvera.IFace.Rcmmi
 
 		public bool GetEnabled()
 		{
-			int value = 9;
-			ByteStream byteStream = mConnectionHandler.Allocate(value);
+			int capacity = 9;
+			ByteStream byteStream = mConnectionHandler.Allocate(capacity);
 			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
 			IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.SNMPSETTINGSSERVER_GET_ENABLED, mConnectionHandler);
@@ -94,8 +93,8 @@ namespace Ixvera.IFace.Rcmmi
 
 		public bool GetJobMibEnabled()
 		{
-			int value = 9;
-			ByteStream byteStream = mConnectionHandler.Allocate(value);
+			int capacity = 9;
+			ByteStream byteStream = mConnectionHandler.Allocate(capacity);
 			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
 			IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.SNMPSETTINGSSERVER_GET_JOB_MIB_ENABLED, mConnectionHandler);
@@ -109,9 +108,9 @@ namespace Ixvera.IFace.Rcmmi
 
 		public void SetJobInfoPersistenceTime(int jobPersistenceTime)
 		{
-			int value = 9;
-			value += IntMarshaller.SizeOf(jobPersistenceTime);
-			ByteStream byteStream = mConnectionHandler.Allocate(value);
+			int capacity = 9;
+			capacity += IntMarshaller.SizeOf(jobPersistenceTime);
+			ByteStream byteStream = mConnectionHandler.Allocate(capacity);
 			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
 			IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.SNMPSETTINGSSERVER_SET_JOB_INFO_PERSISTENCE_TIME, mConnectionHandler);
@@ -123,8 +122,8 @@ namespace Ixvera.IFace.Rcmmi
 
 		public int GetJobInfoPersistenceTime()
 		{
-			int value = 9;
-			ByteStream byteStream = mConnectionHandler.Allocate(value);
+			int capacity = 9;
+			ByteStream byteStream = mConnectionHandler.Allocate(capacity);
 			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
 			IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.SNMPSETTINGSSERVER_GET_JOB_INFO_PERSISTENCE_TIME, mConnectionHandler);
@@ -138,8 +137,8 @@ namespace Ixvera.IFace.Rcmmi
 
 		public List<AlertErrorInformation> GetSnmpAlertErrorInfoList()
 		{
-			int value = 9;
-			ByteStream byteStream = mConnectionHandler.Allocate(value);
+			int capacity = 9;
+			ByteStream byteStream = mConnectionHandler.Allocate(capacity);
 			IntMarshaller.Encode(byteStream.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(byteStream.Writer, mModuleId, mConnectionHandler);
 			IntMarshaller.Encode(byteStream.Writer, (int)FunctionID.SNMPSETTINGSSERVER_GET_SNMP_ALERT_ERROR_INFO_LIST, mConnectionHandler);

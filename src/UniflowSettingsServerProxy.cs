@@ -15,10 +15,7 @@ namespace Ixvera.IFace.Rcmmi
 		byte mModuleId;
 		public int StubId { get; }
 
-		// IProvider impl
 		int mReferenceCount = 1;
-
-		// end IProvider impl
 
 		internal UniflowSettingsServerProxy(int stubId, ConnectionHandler connectionHandler, IInterfaceBrokers brokers)
 		{
@@ -49,16 +46,16 @@ namespace Ixvera.IFace.Rcmmi
 			mDisposed = true;
 			if (mConnectionHandler.IsConnected)
 			{
-				ByteStream bytesToSend = mConnectionHandler.Allocate(13);
-				IntMarshaller.Encode(bytesToSend.Writer, StubId, mConnectionHandler);
-				ByteMarshaller.Encode(bytesToSend.Writer, mModuleId, mConnectionHandler);
-				IntMarshaller.Encode(bytesToSend.Writer, (int)FunctionID.UNIFLOWSETTINGSSERVER__REMOVE_REF, mConnectionHandler);
-				IntMarshaller.Encode(bytesToSend.Writer, mReferenceCount, mConnectionHandler);
+				ByteStream toSend = mConnectionHandler.Allocate(13);
+				IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+				ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+				IntMarshaller.Encode(toSend.Writer, (int)FunctionID.UNIFLOWSETTINGSSERVER__REMOVE_REF, mConnectionHandler);
+				IntMarshaller.Encode(toSend.Writer, mReferenceCount, mConnectionHandler);
 		
-				var reply = mConnectionHandler.Send(bytesToSend, true);
+				var reply = mConnectionHandler.Send(toSend, true);
 				mConnectionHandler.Free(reply);
 			}
-			mConnectionHandler.RemoveProxy(StubId /*handleId*/);
+			mConnectionHandler.RemoveProxy(StubId);
 		}
 		public void IncreaseReferenceCount()
 		{
@@ -69,12 +66,12 @@ namespace Ixvera.IFace.Rcmmi
 		}
 		public bool GetEnabled()
 		{
-			int bytesToSend = 9;
-			ByteStream bytesToWrite = mConnectionHandler.Allocate(bytesToSend);
-			IntMarshaller.Encode(bytesToWrite.Writer, StubId, mConnectionHandler);
-			ByteMarshaller.Encode(bytesToWrite.Writer, mModuleId, mConnectionHandler);
-			IntMarshaller.Encode(bytesToWrite.Writer, (int)FunctionID.UNIFLOWSETTINGSSERVER_GET_ENABLED, mConnectionHandler);
-			var reply = mConnectionHandler.Send(bytesToWrite, true);
+			int capacity = 9;
+			ByteStream toSend = mConnectionHandler.Allocate(capacity);
+			IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+			ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+			IntMarshaller.Encode(toSend.Writer, (int)FunctionID.UNIFLOWSETTINGSSERVER_GET_ENABLED, mConnectionHandler);
+			var reply = mConnectionHandler.Send(toSend, true);
 			Dus.Assert(reply != null, "The connection was lost unexpectedly during method call but 'UniflowSettingsServer.GetEnabled' has a return value or out params!");
 			var retval = BoolMarshaller.Decode(reply.Reader, mConnectionHandler);
 			mConnectionHandler.Free(reply);
@@ -83,12 +80,12 @@ namespace Ixvera.IFace.Rcmmi
 		}
 		public string GetServerUrl()
 		{
-			int bytesToSend = 9;
-			ByteStream bytesToWrite = mConnectionHandler.Allocate(bytesToSend);
-			IntMarshaller.Encode(bytesToWrite.Writer, StubId, mConnectionHandler);
-			ByteMarshaller.Encode(bytesToWrite.Writer, mModuleId, mConnectionHandler);
-			IntMarshaller.Encode(bytesToWrite.Writer, (int)FunctionID.UNIFLOWSETTINGSSERVER_GET_SERVER_URL, mConnectionHandler);
-			var reply = mConnectionHandler.Send(bytesToWrite, true);
+			int capacity = 9;
+			ByteStream toSend = mConnectionHandler.Allocate(capacity);
+			IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+			ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+			IntMarshaller.Encode(toSend.Writer, (int)FunctionID.UNIFLOWSETTINGSSERVER_GET_SERVER_URL, mConnectionHandler);
+			var reply = mConnectionHandler.Send(toSend, true);
 			Dus.Assert(reply != null, "The connection was lost unexpectedly during method call but 'UniflowSettingsServer.GetServerUrl' has a return value or out params!");
 			var retval = StringMarshaller.Decode(reply.Reader, mConnectionHandler);
 			mConnectionHandler.Free(reply);
@@ -97,12 +94,12 @@ namespace Ixvera.IFace.Rcmmi
 		}
 		public bool GetAllowSelfsigned()
 		{
-			int bytesToSend = 9;
-			ByteStream bytesToWrite = mConnectionHandler.Allocate(bytesToSend);
-			IntMarshaller.Encode(bytesToWrite.Writer, StubId, mConnectionHandler);
-			ByteMarshaller.Encode(bytesToWrite.Writer, mModuleId, mConnectionHandler);
-			IntMarshaller.Encode(bytesToWrite.Writer, (int)FunctionID.UNIFLOWSETTINGSSERVER_GET_ALLOW_SELFSIGNED, mConnectionHandler);
-			var reply = mConnectionHandler.Send(bytesToWrite, true);
+			int capacity = 9;
+			ByteStream toSend = mConnectionHandler.Allocate(capacity);
+			IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
+			ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
+			IntMarshaller.Encode(toSend.Writer, (int)FunctionID.UNIFLOWSETTINGSSERVER_GET_ALLOW_SELFSIGNED, mConnectionHandler);
+			var reply = mConnectionHandler.Send(toSend, true);
 			Dus.Assert(reply != null, "The connection was lost unexpectedly during method call but 'UniflowSettingsServer.GetAllowSelfsigned' has a return value or out params!");
 			var retval = BoolMarshaller.Decode(reply.Reader, mConnectionHandler);
 			mConnectionHandler.Free(reply);

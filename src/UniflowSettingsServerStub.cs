@@ -22,10 +22,7 @@ namespace Ixvera.IFace.Rcmmi
 			Instance = instance;
 		}
 
-		// IInstanceProvider impl
 		int mReferenceCount = 1;
-
-		// end IInstanceProvider impl
 
 		internal IUniflowSettingsServer Instance { get; }
 
@@ -53,7 +50,7 @@ namespace Ixvera.IFace.Rcmmi
 			{
 				case FunctionID.UNIFLOWSETTINGSSERVER__REMOVE_REF:
 				{
-					var amount/*amount*/ = IntMarshaller.Decode(data.Reader, ch);
+					var amount = IntMarshaller.Decode(data.Reader, ch);
 					DecreaseReferenceCountLocked(amount);
 					reply = ch.Allocate(0);
 					ch.Free(data);
@@ -64,7 +61,7 @@ namespace Ixvera.IFace.Rcmmi
 					// make sure args have been read before pulling the stream
 					ch.Free(data);
 
-					var enabled/*enabled*/ = Instance.GetEnabled();
+					var enabled = Instance.GetEnabled();
 
 					int replySize = 0;
 				
@@ -78,7 +75,7 @@ namespace Ixvera.IFace.Rcmmi
 					// make sure args have been read before pulling the stream
 					ch.Free(data);
 
-					var serverUrl/*ServerUrl*/ = Instance.GetServerUrl();
+					var serverUrl = Instance.GetServerUrl();
 
 					int replySize = 0;
 				
@@ -92,7 +89,7 @@ namespace Ixvera.IFace.Rcmmi
 					// make sure args have been read before pulling the stream
 					ch.Free(data);
 
-					var allowSelfsigned/*AllowSelfsigned*/ = Instance.GetAllowSelfsigned();
+					var allowSelfsigned = Instance.GetAllowSelfsigned();
 
 					int replySize = 0;
 				

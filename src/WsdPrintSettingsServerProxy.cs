@@ -43,14 +43,13 @@ namespace Ixvera.IFace.Rcmmi
 
 			if (mConnectionHandler.IsConnected)
 			{
-				var size = 13;
-				var toSend = mConnectionHandler.Allocate(size);
+				var toSend = mConnectionHandler.Allocate(13);
 				ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 				ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
 				ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.WSDPRINTSETTINGSSERVER__REMOVE_REF, mConnectionHandler);
 				ipc2.IntMarshaller.Encode(toSend.Writer, mReferenceCount, mConnectionHandler);
-				var resultStruct = mConnectionHandler.Send(toSend, true);
-				mConnectionHandler.Free(resultStruct);
+				var reply = mConnectionHandler.Send(toSend, true);
+				mConnectionHandler.Free(reply);
 			}
 			mConnectionHandler.RemoveProxy(StubId);
 		}
@@ -70,10 +69,10 @@ namespace Ixvera.IFace.Rcmmi
 			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
 			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.WSDPRINTSETTINGSSERVER_GET_ENABLED, mConnectionHandler);
-			var resultStruct = mConnectionHandler.Send(toSend, true);
-			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetEnabled" + "' has a return value or out params!");
-			var ret = ipc2.BoolMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
-			mConnectionHandler.Free(resultStruct);
+			var reply = mConnectionHandler.Send(toSend, true);
+			dus.Dus.Assert(reply != null, "The connection was lost unexpectedly during method call but 'WsdPrintSettingsServer.GetEnabled' has a return value or out params!");
+			var ret = ipc2.BoolMarshaller.Decode(reply.Reader, mConnectionHandler);
+			mConnectionHandler.Free(reply);
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -85,10 +84,10 @@ namespace Ixvera.IFace.Rcmmi
 			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
 			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.WSDPRINTSETTINGSSERVER_GET_META_DATA_VERSION, mConnectionHandler);
-			var resultStruct = mConnectionHandler.Send(toSend, true);
-			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetMetaDataVersion" + "' has a return value or out params!");
-			var ret = ipc2.IntMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
-			mConnectionHandler.Free(resultStruct);
+			var reply = mConnectionHandler.Send(toSend, true);
+			dus.Dus.Assert(reply != null, "The connection was lost unexpectedly during method call but 'WsdPrintSettingsServer.GetMetaDataVersion' has a return value or out params!");
+			var ret = ipc2.IntMarshaller.Decode(reply.Reader, mConnectionHandler);
+			mConnectionHandler.Free(reply);
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -100,10 +99,10 @@ namespace Ixvera.IFace.Rcmmi
 			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
 			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.WSDPRINTSETTINGSSERVER_GET_END_POINT_REFERENCE_ADDRESS, mConnectionHandler);
-			var resultStruct = mConnectionHandler.Send(toSend, true);
-			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetEndPointReferenceAddress" + "' has a return value or out params!");
-			var ret = ipc2.StringMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
-			mConnectionHandler.Free(resultStruct);
+			var reply = mConnectionHandler.Send(toSend, true);
+			dus.Dus.Assert(reply != null, "The connection was lost unexpectedly during method call but 'WsdPrintSettingsServer.GetEndPointReferenceAddress' has a return value or out params!");
+			var ret = ipc2.StringMarshaller.Decode(reply.Reader, mConnectionHandler);
+			mConnectionHandler.Free(reply);
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -115,10 +114,10 @@ namespace Ixvera.IFace.Rcmmi
 			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
 			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.WSDPRINTSETTINGSSERVER_GET_XADDRESS, mConnectionHandler);
-			var resultStruct = mConnectionHandler.Send(toSend, true);
-			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetXAddress" + "' has a return value or out params!");
-			var ret = ipc2.StringMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
-			mConnectionHandler.Free(resultStruct);
+			var reply = mConnectionHandler.Send(toSend, true);
+			dus.Dus.Assert(reply != null, "The connection was lost unexpectedly during method call but 'WsdPrintSettingsServer.GetXAddress' has a return value or out params!");
+			var ret = ipc2.StringMarshaller.Decode(reply.Reader, mConnectionHandler);
+			mConnectionHandler.Free(reply);
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -130,10 +129,10 @@ namespace Ixvera.IFace.Rcmmi
 			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
 			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.WSDPRINTSETTINGSSERVER_GET_PRESENTATION_URL, mConnectionHandler);
-			var resultStruct = mConnectionHandler.Send(toSend, true);
-			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetPresentationUrl" + "' has a return value or out params!");
-			var ret = ipc2.StringMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
-			mConnectionHandler.Free(resultStruct);
+			var reply = mConnectionHandler.Send(toSend, true);
+			dus.Dus.Assert(reply != null, "The connection was lost unexpectedly during method call but 'WsdPrintSettingsServer.GetPresentationUrl' has a return value or out params!");
+			var ret = ipc2.StringMarshaller.Decode(reply.Reader, mConnectionHandler);
+			mConnectionHandler.Free(reply);
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -145,10 +144,10 @@ namespace Ixvera.IFace.Rcmmi
 			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
 			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.WSDPRINTSETTINGSSERVER_GET_MANUFACTURER_URL, mConnectionHandler);
-			var resultStruct = mConnectionHandler.Send(toSend, true);
-			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetManufacturerUrl" + "' has a return value or out params!");
-			var ret = ipc2.StringMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
-			mConnectionHandler.Free(resultStruct);
+			var reply = mConnectionHandler.Send(toSend, true);
+			dus.Dus.Assert(reply != null, "The connection was lost unexpectedly during method call but 'WsdPrintSettingsServer.GetManufacturerUrl' has a return value or out params!");
+			var ret = ipc2.StringMarshaller.Decode(reply.Reader, mConnectionHandler);
+			mConnectionHandler.Free(reply);
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -160,10 +159,10 @@ namespace Ixvera.IFace.Rcmmi
 			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
 			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.WSDPRINTSETTINGSSERVER_GET_DEVICE_ID_CMD_SET, mConnectionHandler);
-			var resultStruct = mConnectionHandler.Send(toSend, true);
-			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetDeviceIdCmdSet" + "' has a return value or out params!");
-			var ret = ipc2.StringMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
-			mConnectionHandler.Free(resultStruct);
+			var reply = mConnectionHandler.Send(toSend, true);
+			dus.Dus.Assert(reply != null, "The connection was lost unexpectedly during method call but 'WsdPrintSettingsServer.GetDeviceIdCmdSet' has a return value or out params!");
+			var ret = ipc2.StringMarshaller.Decode(reply.Reader, mConnectionHandler);
+			mConnectionHandler.Free(reply);
 			GC.KeepAlive(this);
 			return ret;
 		}
@@ -175,10 +174,10 @@ namespace Ixvera.IFace.Rcmmi
 			ipc2.IntMarshaller.Encode(toSend.Writer, StubId, mConnectionHandler);
 			ipc2.ByteMarshaller.Encode(toSend.Writer, mModuleId, mConnectionHandler);
 			ipc2.IntMarshaller.Encode(toSend.Writer, (int)FunctionID.WSDPRINTSETTINGSSERVER_GET_WSD_INSTANCE_ID, mConnectionHandler);
-			var resultStruct = mConnectionHandler.Send(toSend, true);
-			dus.Dus.Assert(resultStruct != null, "The connection was lost unexpectedly during method call but '" + "WsdPrintSettingsServer.GetWsdInstanceId" + "' has a return value or out params!");
-			var ret = ipc2.IntMarshaller.Decode(resultStruct.Reader, mConnectionHandler);
-			mConnectionHandler.Free(resultStruct);
+			var reply = mConnectionHandler.Send(toSend, true);
+			dus.Dus.Assert(reply != null, "The connection was lost unexpectedly during method call but 'WsdPrintSettingsServer.GetWsdInstanceId' has a return value or out params!");
+			var ret = ipc2.IntMarshaller.Decode(reply.Reader, mConnectionHandler);
+			mConnectionHandler.Free(reply);
 			GC.KeepAlive(this);
 			return ret;
 		}

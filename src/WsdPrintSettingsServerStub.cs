@@ -22,10 +22,7 @@ namespace Ixvera.IFace.Rcmmi
 			Instance = instance;
 		}
 
-		// IInstanceProvider impl
 		int mReferenceCount = 1;
-
-		// end IInstanceProvider impl
 
 		internal IWsdPrintSettingsServer Instance { get; }
 
@@ -53,7 +50,7 @@ namespace Ixvera.IFace.Rcmmi
 			{
 				case FunctionID.WSDPRINTSETTINGSSERVER__REMOVE_REF:
 				{
-					var amount/*amount*/ = IntMarshaller.Decode(data.Reader, ch);
+					var amount = IntMarshaller.Decode(data.Reader, ch);
 					DecreaseReferenceCountLocked(amount);
 					reply = ch.Allocate(0);
 					ch.Free(data);
@@ -64,7 +61,7 @@ namespace Ixvera.IFace.Rcmmi
 					// make sure args have been read before pulling the stream
 					ch.Free(data);
 
-					var enabled/*enabled*/ = Instance.GetEnabled();
+					var enabled = Instance.GetEnabled();
 
 					int replySize = 0;
 				
@@ -78,7 +75,7 @@ namespace Ixvera.IFace.Rcmmi
 					// make sure args have been read before pulling the stream
 					ch.Free(data);
 
-					var metaDataVersion/*metadataVersion*/ = Instance.GetMetaDataVersion();
+					var metaDataVersion = Instance.GetMetaDataVersion();
 
 					int replySize = 0;
 				
@@ -92,7 +89,7 @@ namespace Ixvera.IFace.Rcmmi
 					// make sure args have been read before pulling the stream
 					ch.Free(data);
 
-					var endPointReferenceAddress/*EndpointReferenceAddress*/ = Instance.GetEndPointReferenceAddress();
+					var endPointReferenceAddress = Instance.GetEndPointReferenceAddress();
 
 					int replySize = 0;
 				
@@ -106,7 +103,7 @@ namespace Ixvera.IFace.Rcmmi
 					// make sure args have been read before pulling the stream
 					ch.Free(data);
 
-					var xaddress/*Xaddress*/ = Instance.GetXAddress();
+					var xaddress = Instance.GetXAddress();
 
 					int replySize = 0;
 				
@@ -120,7 +117,7 @@ namespace Ixvera.IFace.Rcmmi
 					// make sure args have been read before pulling the stream
 					ch.Free(data);
 
-					var presentationUrl/*PresentationUrl*/ = Instance.GetPresentationUrl();
+					var presentationUrl = Instance.GetPresentationUrl();
 
 					int replySize = 0;
 				
@@ -134,7 +131,7 @@ namespace Ixvera.IFace.Rcmmi
 					// make sure args have been read before pulling the stream
 					ch.Free(data);
 
-					var manufacturerUrl/*ManufacturerUrl*/ = Instance.GetManufacturerUrl();
+					var manufacturerUrl = Instance.GetManufacturerUrl();
 
 					int replySize = 0;
 				
@@ -148,7 +145,7 @@ namespace Ixvera.IFace.Rcmmi
 					// make sure args have been read before pulling the stream
 					ch.Free(data);
 
-					var deviceIdCmdSet/*DeviceIdCmdSet*/ = Instance.GetDeviceIdCmdSet();
+					var deviceIdCmdSet = Instance.GetDeviceIdCmdSet();
 
 					int replySize = 0;
 				
@@ -162,7 +159,7 @@ namespace Ixvera.IFace.Rcmmi
 					// make sure args have been read before pulling the stream
 					ch.Free(data);
 
-					var wsdInstanceId/*wsdInstanceId*/ = Instance.GetWsdInstanceId();
+					var wsdInstanceId = Instance.GetWsdInstanceId();
 
 					int replySize = 0;
 				
