@@ -68,7 +68,7 @@ namespace Ixvera.IFace.Rcmmi
 
 		public ISettings GetSettingsServer(string name)
 		{
-			int capacity = 4 + 1 + 4 + 1 * StringMarshaller.SizeOf(name);
+			int capacity = 4 + 1 + 4 + StringMarshaller.SizeOf(name);
 			ByteStream control = mConnectionHandler.Allocate(capacity);
 			IntMarshaller.Encode(control.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(control.Writer, mModuleId, mConnectionHandler);
@@ -86,7 +86,7 @@ namespace Ixvera.IFace.Rcmmi
 		}
 		public IServerSession RegisterClient(string name)
 		{
-			int capacity = 4 + 1 + 4 + 1 * StringMarshaller.SizeOf(name);
+			int capacity = 4 + 1 + 4 + StringMarshaller.SizeOf(name);
 			ByteStream control = mConnectionHandler.Allocate(capacity);
 			IntMarshaller.Encode(control.Writer, StubId, mConnectionHandler);
 			ByteMarshaller.Encode(control.Writer, mModuleId, mConnectionHandler);
