@@ -156,7 +156,7 @@ namespace RcmmExample
 			List<SettingItem> items = settings.Select(setting => setting.Split('=', 2)).Select(pair => new SettingItem { Key = pair[0], Value = pair[1] }).ToList();
 			if (server)
 			{
-				Serve(items.ToDictionary(item => item.Key, item => item.Value), remote);
+				Serve(items.GroupBy(item => item.Key).ToDictionary(group => group.Key, group => group.Last().Value), remote);
 			}
 			else
 			{
